@@ -106,12 +106,13 @@ internal static class PdfLayoutHelper
 
     public static void BodyCell(ITableCellContainer cell, string text, string? background = null)
     {
+        IContainer container = cell;
         if (!string.IsNullOrEmpty(background))
         {
-            cell.Background(background);
+            container = cell.Background(background);
         }
 
-        cell.Border(0.5f)
+        container.Border(0.5f)
             .Padding(4)
             .AlignMiddle()
             .AlignCenter()

@@ -2,7 +2,6 @@ using ClientPdfReports.Common;
 using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
-using Mongo.Precalculated.Stock.StockTransaction;
 
 namespace ClientPdfReports.StockTransactionSection.Sales
 {
