@@ -307,8 +307,19 @@ namespace QuestPDF.Fluent
             return slot;
         }
 
-        private float[] Widths(float width, float height, Env env) =>
-            Share(width, _items.Select(i => (i.Constant ?? (i.Relative > 0 ? 0 : i.Slot.Measure(width, height, env).Width), i.Relative)));
+        // An auto item is as wide as its content in the width that the constant and earlier auto items leave.
+        private float[] Widths(float width, float height, Env env)
+        {
+            var left = width - _items.Sum(i => i.Constant ?? 0);
+            var parts = new List<(float, float)>();
+            foreach (var item in _items)
+            {
+                var auto = item.Constant == null && item.Relative == 0 ? item.Slot.Measure(left, height, env).Width : 0;
+                left -= auto;
+                parts.Add((item.Constant ?? auto, item.Relative));
+            }
+            return Share(width, parts);
+        }
 
         internal override SKSize Measure(float width, float height, Env env)
         {
