@@ -106,6 +106,15 @@ internal sealed class Typesetter(TextStyle style, bool rtl)
                 lines.Add(line);
                 longer = word;
             }
+            while (longer.Length > 1 && Width(longer) > width + 0.01f)
+            {
+                // a word wider than the whole line is broken where it no longer fits
+                var cut = 1;
+                while (cut < longer.Length - 1 && Width(longer[..(cut + 1)]) <= width + 0.01f)
+                    cut++;
+                lines.Add(longer[..cut]);
+                longer = longer[cut..];
+            }
             line = longer;
         }
         lines.Add(line);
