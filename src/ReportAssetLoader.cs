@@ -20,13 +20,14 @@ public static class ReportAssetLoader
             {
                 return Http.GetByteArrayAsync(uri).GetAwaiter().GetResult();
             }
-            catch (HttpRequestException)
+            catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
             {
                 return null;
             }
         }
 
-        var path = Path.Combine(AppContext.BaseDirectory, "ClientFiles", clientId.ToString(), url.TrimStart('/', '\\'));
-        return File.Exists(path) ? File.ReadAllBytes(path) : null;
+        var folder = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "ClientFiles", clientId.ToString())) + Path.DirectorySeparatorChar;
+        var path = Path.GetFullPath(Path.Combine(folder, url.TrimStart('/', '\\')));
+        return path.StartsWith(folder, StringComparison.Ordinal) && File.Exists(path) ? File.ReadAllBytes(path) : null;
     }
 }

@@ -219,6 +219,7 @@ public class ReportTests
         Assert.Null(ReportAssetLoader.LoadImageFromUrl($"http://127.0.0.1:{port}/gone.png", 43));
         Assert.Equal(new byte[] { 4, 5 }, ReportAssetLoader.LoadImageFromUrl("units/door.png", 43));
         Assert.Null(ReportAssetLoader.LoadImageFromUrl("units/door.png", 44));
+        Assert.Null(ReportAssetLoader.LoadImageFromUrl("../43/units/door.png", 44));
     }
 
     [Fact]
