@@ -14,7 +14,7 @@ internal static class PdfLayoutHelper
         page.Size(size);
         page.MarginHorizontal(10);
         page.MarginVertical(8);
-        page.DefaultTextStyle(x => x.FontFamily("Arial").FontSize(10));
+        page.DefaultTextStyle(x => x.FontFamily(PdfFonts.Arabic).FontSize(10));
     }
 
     public static void ComposeStandardReportHeader(

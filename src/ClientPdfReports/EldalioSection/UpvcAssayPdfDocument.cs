@@ -64,7 +64,7 @@ public sealed class UpvcAssayPdfDocument : IDocument
             page.Size(PageSizes.A4);
             page.MarginHorizontal(21, Unit.Point);
             page.MarginVertical(13, Unit.Point);
-            page.DefaultTextStyle(x => x.FontFamily("Arial").FontSize(9.75f));
+            page.DefaultTextStyle(x => x.FontFamily(PdfFonts.Arabic).FontSize(9.75f));
 
             page.Content()
                 .ContentFromRightToLeft()
@@ -83,7 +83,7 @@ public sealed class UpvcAssayPdfDocument : IDocument
             page.Size(PageSizes.A4);
             page.MarginHorizontal(21, Unit.Point);
             page.MarginVertical(13, Unit.Point);
-            page.DefaultTextStyle(x => x.FontFamily("Arial").FontSize(9.75f));
+            page.DefaultTextStyle(x => x.FontFamily(PdfFonts.Arabic).FontSize(9.75f));
             page.Content().ContentFromRightToLeft().Element(ComposeContractTerms);
         });
 

@@ -58,7 +58,7 @@ namespace ClientPdfReports.StockTransactionSection
 
                         left.Item()
                             .AlignCenter()
-                            .Text("للمفروشات الراقية والملابس الجاهزة")
+                            .Text(PdfLayoutHelper.CompanyLine1)
                             .FontSize(9);
 
                         left.Item()

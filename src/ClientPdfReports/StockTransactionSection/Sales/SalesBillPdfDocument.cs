@@ -59,7 +59,7 @@ public class SalesBillPdfDocument : IDocument
             page.MarginTop(10, Unit.Point);
             page.MarginBottom(0, Unit.Point);
 
-            page.DefaultTextStyle(x => x.FontFamily("Arial").FontSize(10.5f));
+            page.DefaultTextStyle(x => x.FontFamily(PdfFonts.Arabic).FontSize(10.5f));
 
             page.Header().ShowOnce().Element(ComposeHeaderSection);
 
