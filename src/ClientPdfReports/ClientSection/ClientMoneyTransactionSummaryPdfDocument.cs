@@ -60,11 +60,11 @@ public sealed class ClientMoneyTransactionSummaryPdfDocument : IDocument
 
             foreach (var row in _rows)
             {
-                PdfLayoutHelper.BodyCell(table.Cell(), row.Code.ToString(), null);
+                PdfLayoutHelper.BodyCell(table.Cell(), row.Code.ToString());
                 PdfLayoutHelper.BodyCellRight(table.Cell(), row.ClientLocker);
-                PdfLayoutHelper.BodyCell(table.Cell(), row.In.ToString("N2"), null);
-                PdfLayoutHelper.BodyCell(table.Cell(), row.Out.ToString("N2"), null);
-                PdfLayoutHelper.BodyCell(table.Cell(), row.Balance.ToString("N2"), null);
+                PdfLayoutHelper.BodyCell(table.Cell(), row.In.ToString("N2"));
+                PdfLayoutHelper.BodyCell(table.Cell(), row.Out.ToString("N2"));
+                PdfLayoutHelper.BodyCell(table.Cell(), row.Balance.ToString("N2"));
             }
         });
     }

@@ -55,7 +55,7 @@ internal static class PdfLayoutHelper
             {
                 col.Item()
                     .AlignCenter()
-                    .Text(subtitle!)
+                    .Text(subtitle)
                     .FontSize(10);
             }
 

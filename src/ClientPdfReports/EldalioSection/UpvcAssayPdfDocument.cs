@@ -178,8 +178,7 @@ public sealed class UpvcAssayPdfDocument : IDocument
 
     private void ComposeItemDataTable(IContainer container, UPVCAssayItemReportModel item)
     {
-        var quantity = item.Amount;
-        var area = item.Width * item.Height * quantity / 10000f;
+        var area = item.Width * item.Height * item.Amount / 10000f;
 
         container.Table(table =>
         {
