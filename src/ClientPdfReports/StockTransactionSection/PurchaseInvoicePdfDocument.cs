@@ -48,20 +48,20 @@ namespace ClientPdfReports.StockTransactionSection
             {
                 col.Item().Row(row =>
                 {
-                    row.RelativeItem().Column(left =>
+                    row.RelativeItem().Column(companyInfo =>
                     {
-                        left.Item()
+                        companyInfo.Item()
                             .AlignCenter()
                             .Text(_header.ClientName)
                             .Bold()
                             .FontSize(14);
 
-                        left.Item()
+                        companyInfo.Item()
                             .AlignCenter()
                             .Text(PdfLayoutHelper.CompanyLine1)
                             .FontSize(9);
 
-                        left.Item()
+                        companyInfo.Item()
                             .AlignCenter()
                             .Text("المدينة - شارع المثال")
                             .FontSize(9);

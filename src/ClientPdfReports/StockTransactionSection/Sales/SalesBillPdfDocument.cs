@@ -155,14 +155,14 @@ public class SalesBillPdfDocument : IDocument
             });
 
             var i = 1;
-            foreach (var x in _items)
+            foreach (var item in _items)
             {
                 table.Cell().Element(TableBodyCell).AlignCenter().Text(i.ToString());
-                table.Cell().Element(TableBodyCell).AlignRight().Text(x.ProductName);
-                table.Cell().Element(TableBodyCell).AlignCenter().Text(x.Color ?? "—");
-                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(x.Count));
-                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(x.ItemPrice));
-                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(x.Total));
+                table.Cell().Element(TableBodyCell).AlignRight().Text(item.ProductName);
+                table.Cell().Element(TableBodyCell).AlignCenter().Text(item.Color ?? "—");
+                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(item.Count));
+                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(item.ItemPrice));
+                table.Cell().Element(TableBodyCell).AlignCenter().Text(FormatNumber(item.Total));
                 i++;
             }
         });
